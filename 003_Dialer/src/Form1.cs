@@ -714,9 +714,9 @@ namespace Dialer
                     {
                         BluetoothClient cl = bluetoothListener.AcceptBluetoothClient();
                         NetworkStream stream = cl.GetStream();
-                        stream.Read(data, 0, data.Length);
+                        int bytesRead = stream.Read(data, 0, data.Length);
                         cl.Dispose();
-                        String read = Encoding.UTF8.GetString(data);
+                        String read = Encoding.UTF8.GetString(data, 0, bytesRead);
                         if (read.Contains("*"))
                         {
                             System.Diagnostics.Debug.WriteLine("client data: " + read);
@@ -885,7 +885,7 @@ namespace Dialer
             Path = Inst + "\\help\\asistent\\okoandroid.htm";
             System.Diagnostics.Process p = new System.Diagnostics.Process();
             p.StartInfo.FileName = HelpApp;
-            p.StartInfo.Arguments = Path;
+            p.StartInfo.Arguments = "\"" + Path + "\"";
             p.Start();
 
         }
