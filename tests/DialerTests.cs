@@ -51,7 +51,7 @@ public sealed class DialerRun : IDisposable
     // An executable shell script that logs its name and argument, then runs body.
     public void Script(string path, string body)
     {
-        File.WriteAllText(path, "#!/bin/sh\necho \"$(basename $0) $1\" >> " + Data + "/scripts.log\n" + body + "\n");
+        File.WriteAllText(path, "#!/bin/sh\nprintf '%s %s\\n' \"$(basename $0)\" \"$1\" >> " + Data + "/scripts.log\n" + body + "\n");
         Process.Start("chmod", "+x " + path).WaitForExit();
     }
 
@@ -86,7 +86,7 @@ public sealed class DialerRun : IDisposable
         foreach (string script in new[] { "g_up.vbs", "g_down.vbs", "g_left.vbs", "g_right.vbs", "g_tap.vbs", "odpoved.vbs", Bin + "pocasi.vbs", Bin + "default.vbs" })
             Script(script, "");
         Console.SetOut(Out);
-        ClassCommon.PairedDevice = "";
+        ClassCommon.PairedDevice = ""; // as in a new process
         Form = new Form1();
         Form.Show();
     }
@@ -127,7 +127,9 @@ public sealed class DialerRun : IDisposable
 
     public void Request(string text)
     {
-        File.WriteAllText(Path.Combine(Data, "phonedir", "request.txt"), text);
+        // Written whole, then named, so that the channel never reads half a request.
+        File.WriteAllText(Path.Combine(Data, "phonedir", "request.tmp"), text);
+        File.Move(Path.Combine(Data, "phonedir", "request.tmp"), Path.Combine(Data, "phonedir", "request.txt"));
     }
 
     public T Get<T>(string field)
@@ -140,6 +142,20 @@ public sealed class DialerRun : IDisposable
         get { return Get<TextBox>("textBox2").Text; }
     }
 
+    // Runs act once, ms from now, from the message loop of this thread.
+    public static void After(int ms, Action act)
+    {
+        System.Windows.Forms.Timer t = new System.Windows.Forms.Timer { Interval = ms };
+        t.Tick += (s, e) => { t.Dispose(); act(); };
+        t.Start();
+    }
+
+    // Keys pressed on Form1's window, as X delivers them.
+    public void Keys(string keys)
+    {
+        Process.Start("xdotool", "key --window " + Form.Handle + " " + keys).WaitForExit();
+    }
+
     public void Click(string menuItem)
     {
         Get<ToolStripMenuItem>(menuItem).PerformClick();
@@ -148,6 +164,8 @@ public sealed class DialerRun : IDisposable
     public void Dispose()
     {
         if (!Form.IsDisposed) Click("exitToolStripMenuItem");
+        // One Form1 a process would end its timer with the process; the next run must not see it tick.
+        Get<System.Windows.Forms.Timer>("EventTimer").Stop();
         Until(() => false, 300);
         Console.SetOut(stdout);
         phone.Stop();
@@ -277,6 +295,75 @@ public class DialerTests
             Assert.Equal("control;1\r", DialerRun.Next(run.Tablet));
             run.Request("call;112");
             Assert.Equal("call;112\r", DialerRun.Next(run.Tablet));
+        }
+    }
+
+    [Fact]
+    public void HotKeySendsListen()
+    {
+        using (DialerRun run = new DialerRun())
+        using (Form loop = new Form())
+        {
+            run.Next();
+            // Message filters run in a message loop such as a dialog's, not in DoEvents.
+            DialerRun.After(300, () => run.Keys("shift+space"));
+            DialerRun.After(600, () => run.Keys("space"));
+            DialerRun.After(1500, loop.Close);
+            loop.ShowDialog();
+            Assert.Equal("listen;\r", run.Next());
+            Assert.Equal("", run.Next(500));
+        }
+    }
+
+    [Fact]
+    public void MenusHideShowSetStartupAndDeviceAndSaveOnExit()
+    {
+        const string startup = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Run";
+        using (DialerRun run = new DialerRun())
+        {
+            run.Next();
+            Menu.MenuItemCollection tray = run.Get<NotifyIcon>("ni").ContextMenu.MenuItems;
+            tray[0].PerformClick();
+            Assert.True(run.Form.Visible);
+            run.Click("hideFormToolStripMenuItem");
+            Assert.False(run.Form.Visible);
+            tray[0].PerformClick();
+            run.Keys("alt+F4");
+            Assert.True(DialerRun.Until(() => !run.Form.Visible));
+
+            run.Click("onStartUpToolStripMenuItem");
+            Assert.Equal("\"" + Application.ExecutablePath.Replace("/", "\\") + "\"", Registry.CurrentUser.OpenSubKey(startup).GetValue("DialerBt"));
+            run.Click("onStartUpToolStripMenuItem");
+            Assert.Null(Registry.CurrentUser.OpenSubKey(startup).GetValue("DialerBt"));
+
+            run.Click("ovládáníWinMonitoruToolStripMenuItem");
+            string preselected = "";
+            DialerRun.After(300, () =>
+            {
+                FormSelectDevice dialog = (FormSelectDevice)Application.OpenForms["FormSelectDevice"];
+                preselected = dialog.SelDevName;
+                dialog.SelectDevice(2);
+                dialog.Close();
+            });
+            run.Click("setDeviceToolStripMenuItem");
+            Assert.Equal("Telefon", preselected);
+            Assert.Equal("control;1\r", DialerRun.Next(run.Tablet));
+
+            tray[1].PerformClick();
+            Assert.Equal("[Application]\ndevice=Tablet\nwmtouch=1\nHotKeyCode=32\nHotKeyShift=4\n",
+                File.ReadAllText(Path.Combine(run.Data, "phonedir", "okoandroid.ini")));
+        }
+    }
+
+    [Fact]
+    public void HelpStartsWebtextWithThePage()
+    {
+        using (DialerRun run = new DialerRun())
+        {
+            Directory.CreateDirectory(run.Data + "/webtext");
+            run.Script(run.Data + "/webtext/webtext.exe", "");
+            run.Click("openHelpToolStripMenuItem");
+            Assert.True(DialerRun.Until(() => run.Log.Contains("webtext.exe " + run.Data + "\\help\\asistent\\okoandroid.htm")));
         }
     }
 }
