@@ -40,6 +40,8 @@ public class MiveroQueryTests
         q.OnListSelection("kniha", 0);
         Assert.Equal("Kytice, Erben Karel Jaromír; Mácha Karel Hynek\fOcelové město, Verne Jules\fR.U.R., Čapek Karel\f", q.OnListSelection("Vše", 0));
         Assert.Equal(2, q.ListContext());
+        Assert.Equal("Ocelové město  Román o dvou městech.\f", q.OnListSelection("Ocelové město, Verne Jules", 1));
+        q.LevelUp();
         q.LevelUp();
         q.OnListSelection("román", 0);
         Assert.Equal("Ocelové město, Verne Jules\fR.U.R., Čapek Karel\f", q.OnListSelection("Vše", 0));
@@ -51,6 +53,14 @@ public class MiveroQueryTests
     [Fact]
     public void MagazineBranchSortsOneMagazineByDateAndAllByText()
     {
+        const string issue = "<dokument><kategorie_dokumentu_nazev_cs>časopis</kategorie_dokumentu_nazev_cs><typ_dokumentu_nazev_cs>Vesmír"
+            + "</typ_dokumentu_nazev_cs><id-dokumentu/><nazev>{0}</nazev><rok_vydani/><datum_schvaleni>{1}</datum_schvaleni></dokument>";
+        File.WriteAllText("dates.xml", "<k>" + string.Format(issue, "1", "1.1.2018") + string.Format(issue, "2", "31.2.2018") + "</k>");
+        q.DataOpen("dates.xml");
+        q.OnListSelection("časopis", 0);
+        Assert.Equal(", 2\f, 1\f", q.OnListSelection("Vesmír", 0));
+        q.DataOpen("catalog.xml");
+
         Assert.Equal("Vše\fKvěty\fVesmír\f", q.OnListSelection("časopis", 0));
         // 3.2.2018 comes before 1.3.2018 only when read as day.month.
         Assert.Equal("2019, Vesmír 1\f2018, Vesmír 12\f", q.OnListSelection("Vesmír", 0));
@@ -67,7 +77,7 @@ public class MiveroQueryTests
         const string news = "Květy 40, Redakce Květů\fR.U.R., Čapek Karel\fStudie o čtení\f";
         Assert.Equal(news, q.OnListSelection("Vše", 0));
         Assert.Equal(2, q.ListContext());
-        Assert.Equal(news + "R.U.R.  Drama o robotech.\f", q.OnListSelection("R.U.R., Čapek Karel", 1));
+        Assert.Equal("R.U.R.  Drama o robotech.\f", q.OnListSelection("R.U.R., Čapek Karel", 1));
         q.LevelUp();
         q.LevelUp();
         Assert.Equal("R.U.R., Čapek Karel\f", q.OnListSelection("kniha", 0));
@@ -97,6 +107,8 @@ public class MiveroQueryTests
     [Fact]
     public void SearchFindsHitsAndShowsTheChosenOne()
     {
+        q.OnListSelection("kniha", 0);
+        q.OnListSelection("Vše", 0);
         Assert.Equal("Kytice, Erben Karel Jaromír; Mácha Karel Hynek\fR.U.R., Čapek Karel\f",
             q.Search(null, null, null, null, null, null, null, null, null, "KAREL"));
         Assert.Equal(4, q.ListContext());
@@ -121,6 +133,14 @@ public class MiveroQueryTests
         q.OnListSelection("", 0);
         q.OnListSelection("rejstřík slov", 0);
         Assert.Equal("Studie o čtení, \f", q.Search("", "", "", "", "", "brno", "", "", "", ""));
+        q.OnListSelection("", 0);
+        q.OnListSelection("rejstřík autorů", 0);
+        q.OnListSelection("Karel", 0);
+        Assert.Equal("R.U.R., Čapek Karel\f", q.Search("", "", "", "1920", "", "", "", "", "", ""));
+        q.OnListSelection("", 0);
+        q.OnListSelection("nové tituly od 1.7.2018", 0);
+        q.OnListSelection("Vše", 0);
+        Assert.Equal("Květy 40, Redakce Květů\fR.U.R., Čapek Karel\f", q.Search("", "", "", "", "", "praha", "", "", "", ""));
     }
 
     [Fact]
@@ -159,20 +179,22 @@ public class MiveroQueryTests
     [Fact]
     public void FileThatFailsToLoadLeavesItsError()
     {
-        q.DataOpen("missing.xml");
+        Assert.False(q.DataOpen("missing.xml"));
         Assert.Contains("missing.xml", q.GetErrorMessage());
     }
 
     [Fact]
     public void DataQueryOpensTheFixedCatalogue()
     {
-        Directory.CreateDirectory("c:/Users/standard/Documents");
-        File.WriteAllText("c:/Users/standard/Documents/dokumenty.xml", "<k><dokument><kategorie_dokumentu_nazev_cs>kniha"
+        string file = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "dokumenty.xml");
+        File.WriteAllText(file, "<k><dokument><kategorie_dokumentu_nazev_cs>kniha"
             + "</kategorie_dokumentu_nazev_cs><typ_dokumentu_nazev_cs>sbírka</typ_dokumentu_nazev_cs></dokument></k>");
         q.OnListSelection("kniha", 0);
         Assert.Equal(Root, q.DataQuery(""));
         Assert.Equal("", q.GetPath());
         Assert.Equal("Vše\fsbírka\f", q.OnListSelection("kniha", 0));
+        File.Delete(file);
+        Assert.Equal("", q.DataQuery(""));
         Assert.Equal("MiveroQuery OK v.1", q.GetInfo());
         Assert.Equal(1, q.GetQuery(0, ""));
         Assert.Equal(0, q.SetCallBack(0));

@@ -16,8 +16,8 @@ namespace ClassLibraryMIVERO
         static List<string> cats = new List<string>();
 
         /// <summary>
-        /// Author and keyword indexes are built once, on first use, and then reused. OpenXML does
-        /// not clear them, so they keep describing the first catalogue that filled them.
+        /// Author and keyword indexes are built on first use and then reused until OpenXML clears
+        /// them.
         /// </summary>
         static List<string> Authors = new List<string>();
         static List<string> Keywords = new List<string>();
@@ -95,12 +95,13 @@ namespace ClassLibraryMIVERO
 
         /// <summary>
         /// Loads the catalogue and resets navigation. If loading fails, the error text goes to
-        /// ErrorMessage and any previously loaded document stays in place, so the return value only
-        /// says whether some catalogue is loaded now.
+        /// ErrorMessage, no catalogue stays loaded and the result is false.
         /// </summary>
         public static bool OpenXML(string FileName)
         {
             Path.Clear();
+            Authors.Clear();
+            Keywords.Clear();
 
             try
             {
@@ -110,7 +111,7 @@ namespace ClassLibraryMIVERO
             catch (Exception ex)
             {
                 ErrorMessage = ex.Message;
-                
+                xmlCatalog = null;
             }
 
 
@@ -385,8 +386,10 @@ namespace ClassLibraryMIVERO
                 }
 
                 // The author and keyword indexes are not catalogue categories, so searching from
-                // inside them spans every category.
-                if (key_kategorie.Contains(s_rejstrik_autoru) || key_kategorie.Contains(s_rejstrik_slov))
+                // inside them spans every category, and the author or keyword and title picked there
+                // filter nothing.
+                bool bRejstrik = key_kategorie.Contains(s_rejstrik_autoru) || key_kategorie.Contains(s_rejstrik_slov);
+                if (bRejstrik)
                 {
                     key_kategorie = "";
                 }
@@ -399,11 +402,11 @@ namespace ClassLibraryMIVERO
                 if (bNewTituy) key_typ = key_skupiny;
 
                 string key_formy = ClassData.Path.Count > 3 ? ClassData.Path.ElementAt(3) : "";
+                if (bRejstrik) key_typ = key_skupiny = "";
 
 
-                // An empty category key means any category. For the lower levels, "Vše" ("all")
-                // also means no filter.
-                bool bKategorieIgnore = key_kategorie.Length == 0;
+                // An empty key or "Vše" ("all", the new-titles category included) means no filter.
+                bool bKategorieIgnore = key_kategorie.Length == 0 || key_kategorie.Equals("Vše");
 
                 bool bTypIgnore = key_typ.Length == 0 || key_typ.Equals("Vše");
                 bool bSkupinyIgnore = key_skupiny.Length == 0 || key_skupiny.Equals("Vše");
@@ -526,6 +529,7 @@ namespace ClassLibraryMIVERO
                 // Marks the list as search results, so the next Category call shows the details of
                 // the selected hit instead of descending the tree.
                 bSearchList = true;
+                bTitlesList = false;
 
                 Debug.WriteLine("CL_MIVERO.Dearch.Found: " + LibEntries.Count.ToString());
             }
@@ -608,6 +612,11 @@ namespace ClassLibraryMIVERO
                         else if (key_kategorie.Equals(s_rejstrik_autoru))
                         {
                             CreateAuthorsIndex(lb, Sel);
+                        }
+                        else if (ClassData.Path.Count > 1 && ClassData.Path.ElementAt(ClassData.Path.Count - 2).Equals("Vše"))
+                        {
+                            // A title picked from the list that a "Vše" entry gave.
+                            lb.Add(ShowSelectedTitle(LibEntries.ElementAt(Sel).Id));
                         }
                         else
                         {
@@ -873,12 +882,11 @@ namespace ClassLibraryMIVERO
                 LibEntries.Clear();
                 foreach (var q in cat_query1)
                 {
-                    // Documents with no approval date are given 1.1.1900, so they sort first in
-                    // date order. A non-empty date that does not parse throws, because there is no
-                    // catch here.
+                    // Documents with no approval date, or one that does not parse, are given
+                    // 1.1.1900, so they sort first in date order.
                     DateTime dt = DateTime.Parse("1.1.1900");
 
-                    if (q.date.Length > 0) dt = DateTime.Parse(q.date);
+                    if (q.date.Length > 0 && DateTime.TryParse(q.date, out DateTime dd)) dt = dd;
 
                     LibEntries.Add(new LibEntry(q.issue + ", " + q.title, q.id, dt));
                 }
@@ -1028,14 +1036,14 @@ namespace ClassLibraryMIVERO
 
                 LibEntries.Sort((x, y) => string.Compare(x.Title, y.Title));
 
+                if (ClassData.Path.Count == 2)
                 foreach (var le in LibEntries)
                 {
                     lb.Add(le.Title);
                 }
 
-                // At depth 3, LibEntries still holds the depth-2 list, which is not cleared here.
-                // Its titles are added again to the cleared list box before the details of entry
-                // Sel.
+                // At depth 3, LibEntries still holds the depth-2 list, which is not cleared here,
+                // and the details of its entry Sel are shown.
                 if (ClassData.Path.Count == 3)
                 {
                     List<string> ls = new List<string>();

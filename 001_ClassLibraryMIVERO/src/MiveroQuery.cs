@@ -38,7 +38,8 @@ namespace ClassLibraryMIVERO
         {
             string strList = "";
             ClassDataList xmllist = new ClassDataList();
-            ClassData.OpenXML("c:\\Users\\standard\\Documents\\dokumenty.xml");
+            // dokumenty.xml in the user's Documents folder (c:\Users\standard\Documents for the user "standard").
+            ClassData.OpenXML(System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "dokumenty.xml"));
             ClassData.Category(xmllist, 0);
             return xmllist.ToList();
         }
