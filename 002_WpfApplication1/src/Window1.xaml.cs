@@ -117,7 +117,8 @@ namespace WpfApplication1
                 catch (Exception ex)
                 {
                     // This handles any failure, including one while reading contacts, and contacts
-                    // already appended stay in Display.
+                    // already appended stay in Display. Logging out lets the next click log in again.
+                    Logout();
                     LoginButton.IsEnabled = true;
                     Username.IsEnabled = true;
                     Password.IsEnabled = true;
