@@ -14,7 +14,7 @@ using Xunit;
 
 /// <summary>
 /// Runs Form1 as the program does, plays the phone on loopback and the suite's client through the
-/// data channel. Each run gets its own ports, as Form1 never stops its listener.
+/// data channel. Each run gets its own ports.
 /// </summary>
 public sealed class DialerRun : IDisposable
 {
@@ -202,8 +202,9 @@ public class DialerTests
     {
         using (DialerRun run = new DialerRun("Telefon", false))
         {
-            Assert.True(DialerRun.Until(() => run.Status == "Chyba komunikace se zařízením."));
-            Assert.Contains("asistVoice: Chyba komunikace se zařízením.", run.Out.ToString());
+            const string error = "Chyba komunikace se zařízením. Zkontrolujte, zda má zařízení zapnutou komunikaci Bluetooth a spuštěnou aplikaci Asistent Link.";
+            Assert.True(DialerRun.Until(() => run.Status == error));
+            Assert.Contains("asistVoice: " + error, run.Out.ToString());
         }
     }
 
@@ -249,9 +250,11 @@ public class DialerTests
         using (DialerRun run = new DialerRun())
         {
             string answer = Path.Combine(run.Data, "phonedir", "answer.txt");
-            run.Send("*smlst Ahoj 😁 😐 😡");
+            // Longer than one read of the phone's message.
+            string list = string.Concat(System.Linq.Enumerable.Repeat(";608123456:Ahoj, jak se máš?", 40));
+            run.Send("*smlst Ahoj 😁 😐 😡" + list);
             Assert.True(DialerRun.Until(() => File.Exists(answer)));
-            Assert.Equal("<smslist> Ahoj (úsměv) (škleb) (emotikon)", File.ReadAllText(answer));
+            Assert.Equal("<smslist> Ahoj (úsměv) (škleb) (emotikon)" + list, File.ReadAllText(answer));
             Assert.Contains("asistVoice: Přijato: sms list", run.Out.ToString());
         }
     }

@@ -83,7 +83,7 @@ namespace Dialer
         string Paired_Device = "";
         Thread bluetoothServerThread = null;
         System.Windows.Forms.Timer EventTimer = new System.Windows.Forms.Timer();
-        bool bNewCommandEvent = false;
+        volatile bool bNewCommandEvent = false;
         string BtCommand = "";
         string BtPar = "";
         String KeyListen = "";
@@ -139,6 +139,7 @@ namespace Dialer
             ovládáníWinMonitoruToolStripMenuItem.Checked = bWMTouchMode;
             Microsoft.Win32.RegistryKey startup = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
             if (startup.GetValue("DialerBt") != null) onStartUpToolStripMenuItem.Checked = true;
+            startup.Close();
 
             ContextMenu ni_menu = new ContextMenu();
             ni_menu.MenuItems.Add("Nastavení", new EventHandler(OnTrayShow));
@@ -260,12 +261,11 @@ namespace Dialer
                         ni.Text = this.ProductName + ": " + ClassCommon.PairedDevice + "(nepřipojeno)";
                         ni.BalloonTipTitle = this.ProductName;
                         NewConnection = true;
-
+                        Ret = ClassCommon.PairedDevice;
                     }
                     ClassCommon.DeviceList += devices.ElementAt(i).DeviceName + "\n";
                 }
 
-                Ret = ClassCommon.PairedDevice;
             }
             System.Diagnostics.Debug.WriteLine("BT Devices.Done");
             return Ret;
@@ -353,7 +353,7 @@ namespace Dialer
             if (Message.Equals("The operation is not allowed on non-connected sockets.")) Message = "Chyba komunikace se zařízením.";
             if (Cmd.Equals("control;1"))
             {
-                textBox2.Text = "Zkontrolujte, zda má zařízení zapnutou komunikaci Bluetooth a spuštěnou aplikaci Asistent Link.";
+                Message += " Zkontrolujte, zda má zařízení zapnutou komunikaci Bluetooth a spuštěnou aplikaci Asistent Link.";
             }
             
             
@@ -618,7 +618,7 @@ namespace Dialer
         private void DiscoverDevices()
         {
 
-
+            devices.Clear();
             BluetoothDeviceInfo[] resultslist = bc.DiscoverDevices();
             for (int i = 0, n = resultslist.Length; i != n; ++i)
             {
@@ -714,15 +714,18 @@ namespace Dialer
                     {
                         BluetoothClient cl = bluetoothListener.AcceptBluetoothClient();
                         NetworkStream stream = cl.GetStream();
-                        int bytesRead = stream.Read(data, 0, data.Length);
+                        // The message is all that the phone sends before it ends the connection.
+                        System.IO.MemoryStream message = new System.IO.MemoryStream();
+                        int bytesRead;
+                        while ((bytesRead = stream.Read(data, 0, data.Length)) > 0) message.Write(data, 0, bytesRead);
                         cl.Dispose();
-                        String read = Encoding.UTF8.GetString(data, 0, bytesRead);
+                        String read = Encoding.UTF8.GetString(message.ToArray());
                         if (read.Contains("*"))
                         {
                             System.Diagnostics.Debug.WriteLine("client data: " + read);
-                            bNewCommandEvent = true;
                             BtCommand = read.Substring(1, 5);
                             BtPar = read.Substring(6);
+                            bNewCommandEvent = true;
                         }
                     }
 
@@ -730,9 +733,11 @@ namespace Dialer
                 catch (Exception Ex)
                 {
                     System.Diagnostics.Debug.WriteLine("data.err " + Ex.Message);
+                    bluetoothListener.Stop();
                     return;
                 }
             }
+            bluetoothListener.Stop();
         }
 
         private void Form1_FormClosed(object sender, FormClosedEventArgs e)
@@ -849,6 +854,7 @@ namespace Dialer
                 startup.DeleteValue("DialerBt");
                 onStartUpToolStripMenuItem.Checked = false;
             }
+            startup.Close();
         }
 
         private void Form1_KeyDown(object sender, KeyEventArgs e)

@@ -151,6 +151,11 @@ namespace InTheHand.Net.Sockets
             listener.Start();
         }
 
+        public void Stop()
+        {
+            listener.Stop();
+        }
+
         public bool Pending()
         {
             return listener.Pending();
