@@ -733,8 +733,7 @@ namespace Dialer
                 catch (Exception Ex)
                 {
                     System.Diagnostics.Debug.WriteLine("data.err " + Ex.Message);
-                    bluetoothListener.Stop();
-                    return;
+                    break;
                 }
             }
             bluetoothListener.Stop();
