@@ -11,7 +11,7 @@ repo=$(cd "$(dirname "$0")/../.." && pwd)
 data=$(mkdir -p "${1:-$HOME/asistVoice}" && cd "${1:-$HOME/asistVoice}" && pwd)
 mkdir -p "$data/phonedir" "$data/common/help"
 ln -sfn "$repo/stubs/webtext/bin/Debug/net48" "$data/common/webtext"
-ln -sfn "$repo/003_Dialer/src/help/asistent" "$data/common/help/asistent"
+ln -sfn "$repo/Dialer/help/asistent" "$data/common/help/asistent"
 csharp -e "Microsoft.Win32.Registry.SetValue(@\"HKEY_CURRENT_USER\software\evririo\asistVoice\", \"DataSet\", \"$data\");
 Microsoft.Win32.Registry.SetValue(@\"HKEY_CURRENT_USER\SOFTWARE\EVRIRIO\Common\", \"Path\", \"$data/common\");
 Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@\"SOFTWARE\Microsoft\Windows\CurrentVersion\Run\").Close();"
