@@ -936,8 +936,6 @@ namespace ClassLibraryMIVERO
         /// </summary>
         public static void GetTitlesAtCurrentLevel(ClassDataList lb)
         {
-            List<string> ls = new List<string>();
-
             var key1 = ClassData.Path.ElementAt(0);
             var key2 = ClassData.Path.Count > 2 ? ClassData.Path.ElementAt(1) : "";
             var key3 = ClassData.Path.Count > 3 ? ClassData.Path.ElementAt(2) : "";

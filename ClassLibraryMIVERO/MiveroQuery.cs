@@ -36,7 +36,6 @@ namespace ClassLibraryMIVERO
         
         public string DataQuery( string key )
         {
-            string strList = "";
             ClassDataList xmllist = new ClassDataList();
             // dokumenty.xml in the user's Documents folder (c:\Users\standard\Documents for the user "standard").
             ClassData.OpenXML(System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "dokumenty.xml"));
@@ -62,11 +61,10 @@ namespace ClassLibraryMIVERO
 
         public string OnListSelection(string key, int Sel)
         {
-            string strList = "";
             // A non-empty key descends one level into that key before listing; an empty key goes
             // back to the root. A null key throws here.
             if (key.Length > 0) {
-              strList = ClassData.PathAdd(key);
+              ClassData.PathAdd(key);
             }
             else {
                 ClassData.SetRoot();
@@ -91,7 +89,7 @@ namespace ClassLibraryMIVERO
         public string LevelUp()
         {
             // After stepping up one level, the parent is listed from index 0.
-            string name = ClassData.PathRemove();
+            ClassData.PathRemove();
             ClassDataList xmllist = new ClassDataList();
             ClassData.Category(xmllist, 0);
             return xmllist.ToList();
